@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour; both Unity callbacks are empty.
+/// </summary>
+public class LevelHelper : MonoBehaviour
+{
+	void Start () {}
+
+	void Update () {}
+}
