@@ -75,7 +75,7 @@ public class InputMngr : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Level.ins.levelState != Level.LevelStates.InGame)
+        if (Level.ins.levelState != Level.LevelStates.Game)
         {
             return;
         }

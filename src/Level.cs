@@ -72,6 +72,7 @@ public class Level : MonoBehaviour
 	void Awake() {
 		ins = this;
 		listEnemyInGame = new List<Enemy>();
+		listTurretInGame = new List<Turret>();
 
 		txWaveSec.gameObject.SetActive(false);
 	}
@@ -205,8 +206,6 @@ public class Level : MonoBehaviour
 	}
 
 	public void OnTurretSpawn(Turret turret) {
-		// listTurretInGame is never created here, so it relies on being assigned elsewhere before
-		// the first turret spawns.
 		this.listTurretInGame.Add(turret);
 	}
 
@@ -263,7 +262,7 @@ public class Level : MonoBehaviour
 
 		if (levelStateNew == LevelStates.GameEnd) {
 			gameEndScr.gameObject.SetActive(true);
-			gameEndScr.StartGame(iLife, iLifeRem, WaveMngr.ins.iTotalExp, iExp, iCoin);
+			gameEndScr.StartGame(iLife, iLifeRem, WaveMngr.ins.iTotalExp, iExpTarget, iCoinTarget);
 		}
 		else {
 			gameEndScr.gameObject.SetActive(false);

@@ -99,6 +99,7 @@ public class LevelDesigner : MonoBehaviour {
 		}
 
 		WaveMngr.ins.iWaveNo = iWaveNoExisting + 1;
+		WaveMngr.ins.UpdateWaveText();
 		Level.ins.SetCoin(iCoin);
 		Level.ins.SetExp(iExp);
 	}

@@ -95,7 +95,7 @@ public class SoundMngr : MonoBehaviour
 
         // Looping weapon sounds are silenced while paused or outside play; the counters are kept,
         // so sound resumes when play resumes.
-        if (Level.ins.bPaused || Level.ins.levelState != Level.LevelState.Play) 
+        if (Level.ins.bPaused || Level.ins.levelState != Level.LevelStates.Game) 
         {
             audioMachGun.Stop ();
             audioTesla.Stop ();
