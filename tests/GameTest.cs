@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,11 +19,14 @@ public abstract class GameTest : IDisposable
 
     protected GameTest() { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
 
+    static readonly Dictionary<FieldInfo, object> initialStatics = typeof(US).Assembly.GetTypes()
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+
     /// <summary>Starts the program anew, as a restart would; saved progress stays.</summary>
     protected void Start(bool designer = false)
     {
-        foreach (var type in typeof(US).Assembly.GetTypes())
-            if (!type.ContainsGenericParameters) type.TypeInitializer?.Invoke(null, null);
+        foreach (var field in initialStatics) field.Key.SetValue(null, field.Value);
         Host.Start(designer, prefs);
     }
 
