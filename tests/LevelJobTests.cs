@@ -246,4 +246,32 @@ public class LevelJobTests : GameTest
         Assert.True(bar.localScale.x > before);
         Assert.Contains("sprite MenuBottom/Bomb (7.20, -4.00) RGBA(1.000, 1.000, 1.000, 0.500)", Show());
     }
+
+    [Theory]
+    [InlineData(US.LevelDifficulties.Normal, "T.HP:228", 1.1f)]
+    [InlineData(US.LevelDifficulties.Veteran, "T.HP:260", 1.15f)]
+    public void EnemyStatsScaleWithDifficulty(US.LevelDifficulties difficulty, string totalHp, float speed)
+    {
+        Start();
+        US.ins.levelDifficulty = difficulty;
+        US.ins.SaveSettings();
+        PlayLevel1();
+        Do("wait 2");
+        Assert.Equal(totalHp, Text("txHp"));
+        Assert.True(WaitFor(() => Enemies.Count > 0, 5));
+        Assert.Equal(speed, Enemies[0].GetCurrentSpeed(), 4);
+    }
+
+    [Fact]
+    public void TapsNearAnOpenMenuAreIgnoredAndOthersCloseIt()
+    {
+        Start();
+        PlayLevel1();
+        Do("tap -2.5 1.5", "tap -4.5 0.5");
+        Assert.True(Shown("button", "BtnHvNewGunClick"));
+        Do("tap 4.5 3.5");
+        Assert.False(Shown("button", "BtnHvNewGunClick"));
+        Do("tap 4.5 3.5");
+        Assert.True(Shown("button", "BtnHvNewGunClick"));
+    }
 }
