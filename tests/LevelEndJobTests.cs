@@ -66,8 +66,7 @@ public class LevelEndJobTests : GameTest
         PlayLevel1();
         Assert.True(WaitFor(() => Text("txLife") == "9", 40));
         Start();
-        ToLevelPanel();
-        Do("click BtnClick0", "wait 1.1", "click BtnGameTypeSingleLifeClick", "wait 1.1", "click BtnUpgPlayClick", "wait 1.2", "click CloseScr0");
+        PlayLevel1("SingleLife");
         Assert.Equal("1", Text("txLife"));
         Assert.True(WaitFor(() => Shown("button", "MenuFailed/BtnFailedReplayClick"), 40));
         Assert.Equal("0", Text("txLife"));
@@ -120,8 +119,7 @@ public class LevelEndJobTests : GameTest
         Assert.Equal(3, US.ins.GetLevelSaveObj(0, US.LevelDifficulties.Casual).iStarCount);
         Assert.Equal(3, US.ins.iTotalStarCount[0]);
         Start();
-        ToLevelPanel();
-        Do("click BtnClick0", "wait 1.1", "click BtnGameTypeSingleLifeClick", "wait 1.1", "click BtnUpgPlayClick", "wait 1.2", "click CloseScr0");
+        PlayLevel1("SingleLife");
         Level.ins.LevelEnd();
         Do("wait 2");
         Assert.True(Shown("image", "imgThreeStar"));
