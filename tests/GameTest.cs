@@ -45,11 +45,17 @@ public abstract class GameTest : IDisposable
 
     protected void ToLevelPanel() => Do("click BtnWelcomePlayClick", "wait 1.1");
 
-    protected void PlayLevel1(string gameType = "Normal")
+    /// <summary>From a fresh start: level 1 chosen with the given game type, on the upgrade panel.</summary>
+    protected void ToUpgradePanel(string gameType = "Normal")
     {
         ToLevelPanel();
-        Do("click BtnClick0", "wait 1.1", "click BtnGameType" + gameType + "Click", "wait 1.1",
-            "click BtnUpgPlayClick", "wait 1.2", "click CloseScr0");
+        Do("click BtnClick0", "wait 1.1", "click BtnGameType" + gameType + "Click", "wait 1.1");
+    }
+
+    protected void PlayLevel1(string gameType = "Normal")
+    {
+        ToUpgradePanel(gameType);
+        Do("click BtnUpgPlayClick", "wait 1.2", "click CloseScr0");
     }
 
     protected void Build(string type, float x, float y) =>

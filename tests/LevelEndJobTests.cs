@@ -148,8 +148,8 @@ public class LevelEndJobTests : GameTest
     public void HelpPagesPauseAndResume()
     {
         Start();
-        ToLevelPanel();
-        Do("click BtnClick0", "wait 1.1", "click BtnGameTypeNormalClick", "wait 1.1", "click BtnUpgPlayClick", "wait 1.2");
+        ToUpgradePanel();
+        Do("click BtnUpgPlayClick", "wait 1.2");
         Assert.Equal("Help 1", Text("txHelp"));
         Assert.True(Level.ins.bPaused);
         Do("click ShowScr1", "wait 1.1", "click ShowScr2", "wait 1.1");

@@ -65,8 +65,8 @@ public class MenuJobTests : GameTest
     public void ResearchSpendsExperienceOnlyWhenThereIsEnough()
     {
         Start();
-        ToLevelPanel();
-        Do("click BtnClick0", "wait 1.1", "click BtnGameTypeNormalClick", "wait 1.1", "click BtnTurrectClick3");
+        ToUpgradePanel();
+        Do("click BtnTurrectClick3");
         Assert.Equal("225", Text("txUpgradeCost"));
         Assert.Equal("Upgrade Cost", Text("txUpgrade"));
         Assert.Equal("button BtnUpgUpgradeClick is disabled", Assert.Single(Do("click BtnUpgUpgradeClick")));
@@ -85,8 +85,8 @@ public class MenuJobTests : GameTest
     public void PlaySlidesInLoadingThenLoadsTheLevel()
     {
         Start();
-        ToLevelPanel();
-        Do("click BtnClick0", "wait 1.1", "click BtnGameTypeNormalClick", "wait 1.1", "click BtnUpgPlayClick", "wait 0.5");
+        ToUpgradePanel();
+        Do("click BtnUpgPlayClick", "wait 0.5");
         Assert.Equal("Loading...", Text("txLoading"));
         Assert.True(Level.ins == null);
         Do("wait 0.6");
@@ -98,8 +98,8 @@ public class MenuJobTests : GameTest
     public void RewardedVideoAddsTheRewardOrShowsTheFailure()
     {
         Start();
-        ToLevelPanel();
-        Do("click BtnClick0", "wait 1.1", "click BtnGameTypeNormalClick", "wait 1.1", "click BtnShowUnityAdsClick", "wait 1.1");
+        ToUpgradePanel();
+        Do("click BtnShowUnityAdsClick", "wait 1.1");
         Assert.Equal("200", Text("txReward"));
         Assert.Equal(200, US.ins.iExp);
         Do("click BtnFinishedCloseClick", "wait 1.1");
@@ -133,12 +133,10 @@ public class MenuJobTests : GameTest
     {
         Start();
         Do("click StopSoundEffects");
-        ToLevelPanel();
-        Do("click BtnClick0", "wait 1.1", "click BtnGameTypeEndlessClick", "wait 1.1", "click BtnShowUnityAdsClick",
-            "wait 1.1", "click BtnFinishedCloseClick", "wait 1.1", "click BtnUpgUpgradeClick");
+        ToUpgradePanel("Endless");
+        Do("click BtnShowUnityAdsClick", "wait 1.1", "click BtnFinishedCloseClick", "wait 1.1", "click BtnUpgUpgradeClick");
         Start();
-        ToLevelPanel();
-        Do("click BtnClick0", "wait 1.1", "click BtnGameTypeNormalClick", "wait 1.1");
+        ToUpgradePanel();
         Assert.Equal("50", Text("txUserExp"));
         Assert.Equal("2", Text("txLevelCur"));
         Assert.False(US.ins.bSoundEffect);
