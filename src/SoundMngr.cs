@@ -93,9 +93,9 @@ public class SoundMngr : MonoBehaviour
     {
         if (Level.ins == null) return;
 
-        // Looping weapon sounds are silenced while paused or outside play; the counters are kept,
-        // so sound resumes when play resumes.
-        if (Level.ins.bPaused || Level.ins.levelState != Level.LevelStates.Game) 
+        // Looping weapon sounds are silenced while paused, outside play or with effects off; the
+        // counters are kept, so sound resumes when play or effects resume.
+        if (Level.ins.bPaused || Level.ins.levelState != Level.LevelStates.Game || !US.ins.bSoundEffect) 
         {
             audioMachGun.Stop ();
             audioTesla.Stop ();

@@ -156,5 +156,14 @@ public class MenuJobTests : GameTest
         Assert.False(Shown("audio", "SoundMngr/Music"));
         Do("click StartMusic");
         Assert.True(Shown("audio", "SoundMngr/Music0"));
+        Do("click StopSoundEffects");
+        PlayLevel1();
+        Build("Gun", -2.5f, 1.5f);
+        Assert.True(WaitFor(() => Enemies.Exists(e => e.fHealth < 42.75f), 20));
+        Do("wait 0.5");
+        Assert.False(Shown("audio", "SoundMngr/MachGun"));
+        SoundMngr.StartSoundEffects();
+        Do("wait 0.1");
+        Assert.True(Shown("audio", "SoundMngr/MachGun"));
     }
 }
