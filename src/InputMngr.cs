@@ -434,7 +434,10 @@ public class InputMngr : MonoBehaviour
         }
         else if (hoverTouch.state == HoverTouch.HoverTouchStates.End)
         {
-            hoverTurret.UpdatePos(hoverTouch.fWorldX, hoverTouch.fWorldY, true); 
+            if (hoverCurrent.type == HoverItem.HoverItemTypes.Turret)
+            {
+                hoverTurret.UpdatePos(hoverTouch.fWorldX, hoverTouch.fWorldY, true); 
+            }
             hoverCurrent = null;
         }
     }

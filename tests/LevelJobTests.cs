@@ -193,8 +193,10 @@ public class LevelJobTests : GameTest
     {
         Start();
         PlayLevel1();
-        Do("wait 10", "tap 2.4 -4");
+        Do("wait 10", "tap 2.4 -4", "wait 0.5");
         Assert.True(Level.ins.enemyMainTarget == Enemies[0]);
+        Assert.Equal("1000", Text("txCoin"));
+        Assert.DoesNotContain(Show(), l => l.StartsWith("sprite PoolTur"));
         Assert.Equal(Color.red, Enemies[0].GetComponent<SpriteRenderer>().color);
         Assert.True(Shown("sprite", "MainTarget"));
         Do("tap 3.6 -4");
@@ -239,6 +241,7 @@ public class LevelJobTests : GameTest
         Assert.All(Enemies, e => Assert.Equal(0.9025f * 0.5f, e.GetCurrentSpeed(), 4));
         Do("tap 7.2 -4");
         Assert.Equal(225, US.ins.iExp);
+        Assert.DoesNotContain(Show(), l => l.StartsWith("sprite PoolTur"));
         Assert.True(WaitFor(() => Enemies.Count == 0, 3));
         var bar = InputMngr.ins.srBombTime.transform;
         float before = bar.localScale.x;
