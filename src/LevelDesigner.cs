@@ -59,7 +59,7 @@ public class LevelDesigner : MonoBehaviour {
 			return;
 		}
 		
-		int iWaveNoExisting = PlayerPrefs.GetInt(sKey + "wave_no", 0);
+		int iWaveNoExisting = PlayerPrefs.GetInt(sKey + "wave_no", 1);
 		int iCoin = PlayerPrefs.GetInt(sKey + "iCoin", 0);
 		int iExp = PlayerPrefs.GetInt(sKey + "iExp", 0);
 		int iTurretCounter = 0;
@@ -94,11 +94,11 @@ public class LevelDesigner : MonoBehaviour {
 		}
 
 		// Drops waves already played so play resumes from the saved wave number.
-		for (int i = 0; i < iWaveNoExisting; i++) {
+		for (int i = 1; i < iWaveNoExisting; i++) {
 			WaveMngr.ins.listWave.RemoveAt(0);
 		}
 
-		WaveMngr.ins.iWaveNo = iWaveNoExisting + 1;
+		WaveMngr.ins.iWaveNo = iWaveNoExisting;
 		WaveMngr.ins.UpdateWaveText();
 		Level.ins.SetCoin(iCoin);
 		Level.ins.SetExp(iExp);

@@ -171,12 +171,15 @@ public class LevelEndJobTests : GameTest
     public void DesignerSavesAndLoadsALevelState()
     {
         Start(true);
+        Do("click LoadState");
+        Assert.Equal("Wave 1 of 2", Text("txWaveNo"));
+        Start(true);
         Assert.True(Level.ins.bPaused);
         Do("click CloseScr0", "click BtnPauseClick");
         Build("Gun", -2.5f, 1.5f);
         Build("Slow", -0.5f, 1.5f);
         Do("tap -0.5 1.5", "click BtnHvUpdUpgradeClick", "click StartGame");
-        Assert.True(WaitFor(() => Enemies.Count == 4 || Enemies.Count > 0 && WaveMngr.ins.listWave.Count == 1, 15));
+        Assert.True(WaitFor(() => Enemies.Any(e => e.enemyInfo.enemyType == EnemyInfo.EnemyTypes.TankA), 60));
         Do("click SaveState");
         int coins = Level.ins.iCoin;
         Start(true);

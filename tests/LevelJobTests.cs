@@ -81,7 +81,7 @@ public class LevelJobTests : GameTest
     public void GunDoesLessDamageToTanks()
     {
         Start(true);
-        PlayerPrefs.SetInt("design_wave_no", 1);
+        PlayerPrefs.SetInt("design_wave_no", 2);
         PlayerPrefs.SetInt("design_iCoin", 1000);
         Do("click LoadState", "click CloseScr0", "click BtnPauseClick");
         Build("Gun", -6.5f, 1.5f);
