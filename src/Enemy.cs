@@ -143,6 +143,10 @@ public class Enemy : MonoBehaviour
       }
     }
 
+    // Acid may have killed the enemy above; a removed enemy must not reach the way's end too.
+    if (!gameObject.activeSelf)
+      return;
+
     float fDist = Vector3.Distance (transform.position, way.listPoints [iPointTarget].transform.position);
 
     transform.position += vForward * GetCurrentSpeed () * Time.deltaTime;

@@ -39,9 +39,8 @@ public class FlameAnim : MonoBehaviour
 		spriteRenderer = GetComponent< SpriteRenderer >();
 		colorSprite = spriteRenderer.color;
 		
-		// Time per sprite is Count / fFps, e.g. 10 sprites at 30 fps gives 0.33 s per sprite, so
-		// the whole burst lasts Count * Count / fFps seconds.
-		fSpriteChangeTime = listSprite.Count / fFps;
+		// Each sprite lasts 1 / fFps, so 10 sprites at 30 fps play for 0.33 s in all.
+		fSpriteChangeTime = 1.0f / fFps;
 	}
 	
 	public void StartGameFlame( Vector3 vForward, float fDamagePerSec )

@@ -16,6 +16,8 @@ public class HelpMngr : MonoBehaviour
 	[HideInInspector]
 	public int iCurScr = -1;
 
+	private bool bPausedByHelp = false;
+
 	void Awake()
 	{
 		ins = this;
@@ -44,8 +46,8 @@ public class HelpMngr : MonoBehaviour
 
 		iCurScr = -1;
 		
-		// Closing help resumes play, since opening the first slide paused it.
-		if( Level.ins.bPaused )
+		// Closing help resumes play only when opening the first slide paused it.
+		if( Level.ins.bPaused && bPausedByHelp )
 		{
 			Level.ins.BtnPlayClick();
 		}
@@ -57,6 +59,10 @@ public class HelpMngr : MonoBehaviour
 		imgHelpUnsel.enabled = false;
 
 		// Only the first slide pauses the game, so paging forward leaves the pause state alone.
+		if( iScr == 0 )
+		{
+			bPausedByHelp = (Level.ins.bPaused == false);
+		}
 		if( (iScr == 0) && (Level.ins.bPaused == false) )
 		{
 			Level.ins.BtnPauseClick();

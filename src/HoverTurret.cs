@@ -48,8 +48,8 @@ public class HoverTurret : MonoBehaviour
 
     public void UpdatePos(float fWorldX, float fWorldY, bool bTouchEnd)
     {
-        // Snaps x to a cell centre: 3.7 gives floor(3.2)+0.5 = 3.5.
-        float fX = Mathf.Floor(fWorldX - 0.5f) + 0.5f;
+        // Snaps x to the centre of the finger's cell: 3.2 and 3.7 both give 3.5.
+        float fX = Mathf.Floor(fWorldX) + 0.5f;
         // Shows the ghost one cell above the finger's cell, so a world y of 2.3 gives 3.5 and the
         // finger does not hide it.
         float fY = Mathf.Floor(fWorldY) + 1.5f; ; 

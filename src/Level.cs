@@ -125,6 +125,7 @@ public class Level : MonoBehaviour
 
 		if (LevelDesigner.ins != null) {
 			bPaused = true;
+			UpdatePlayButtons();
 		}
 
 		HelpMngr.ins.HideAll();
@@ -219,7 +220,8 @@ public class Level : MonoBehaviour
 
 	/// <summary>
 	/// Every screen switch goes through here: leaving Game pauses play, hides hover and input menus
-	/// and resets timeScale to 1 so menu animations run at normal speed.
+	/// and resets timeScale to 1 so menu animations run at normal speed; entering Game restores the
+	/// chosen speed.
 	/// </summary>
 	public void ChangeLevelState(LevelStates levelStateNew) {
 		if (AdmobMngr.ins != null) {
@@ -251,6 +253,9 @@ public class Level : MonoBehaviour
 
 		if (levelStateNew != LevelStates.Game) {
 			Time.timeScale = 1;
+		}
+		else {
+			Time.timeScale = iSpeed;
 		}
 
 		goMenuGame.SetActive(levelStateNew == LevelStates.Game);

@@ -36,8 +36,9 @@ public class MenuNextWave : MonoBehaviour, MenuAnimCallBack {
     {
         bMenuVisible = false;
 
-        // With nothing left, no animation starts, which ends the show/hide cycle.
-        if (listNextWaveInfo.Count == 0)
+        // With no group of a count above zero left, no animation starts, which ends the show/hide
+        // cycle.
+        if (listNextWaveInfo.TrueForAll(nextWaveInfo => nextWaveInfo.iCount <= 0))
         {
             return;
         }

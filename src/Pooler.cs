@@ -52,7 +52,7 @@ public class Pooler : MonoBehaviour {
 
         // When every object is active, the pool grows by one.
         go = GameObject.Instantiate(goBase);
-        go.transform.parent = transform.parent;
+        go.transform.parent = transform;
         go.SetActive(false);
         list.Add(go);
 

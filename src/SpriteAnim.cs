@@ -20,8 +20,8 @@ public class SpriteAnim : MonoBehaviour
     void Awake()
     {
         spriteRenderer = GetComponent<SpriteRenderer> ();
-        // Interval is Count / fFps, e.g. 10 sprites at 30 fps gives 0.333 s per frame.
-        fSpriteChangeTime = (float)listSprite.Count / fFps;
+        // Interval is 1 / fFps, e.g. 30 fps gives 0.033 s per frame.
+        fSpriteChangeTime = 1f / fFps;
     }
 
     //---

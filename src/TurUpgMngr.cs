@@ -191,9 +191,8 @@ public class TurUpgMngr : MonoBehaviour
             break;
         }          
 
-        // Any research level adds a second copy scaled by 0.99^(n-1), so level 1 doubles the
-        // interval and higher levels shrink it only slowly.
-        if (iUpgLevelRes > 0) fValue += fValue * Mathf.Pow (0.99f, fUpgLevel-1);
+        // Each research level shortens the interval by 1% compounded: level 10 gives 0.99^10.
+        if (iUpgLevelRes > 0) fValue *= Mathf.Pow (0.99f, fUpgLevel);
 
         return fValue;
     }

@@ -113,8 +113,9 @@ public class Turret : MonoBehaviour
         // scale of 4.5.
         srTurRadius.transform.localScale =
             new Vector3(2 * cirCol2d.radius + 0.5f, 2 * cirCol2d.radius + 0.5f, 1f);
-        // Upgrading also resets the chosen priority to FirstContact.
+        // Upgrading also resets the chosen priority to FirstContact, so the targets are re-picked.
         shootPriority = ShootPriority.FirstContact;
+        bOrderedListDirty = true;
         if (iLevel == 0) {
             spriteRenderer.sprite = listSpritesLevel0[iSpriteCur];
         } else if (iLevel == 1) {
@@ -304,11 +305,12 @@ public class Turret : MonoBehaviour
         Enemy enemy = other.gameObject.GetComponent<Enemy>();
         if (enemy != null) {
             listEnemy.Add(enemy);
-            // Arrival order already fixes first and last contact, so a re-pick is needed only for
-            // the forced main target, for priorities that compare enemies, or for an empty slot.
+            // Arrival order already fixes first contact, so a re-pick is needed only for the forced
+            // main target, for the newest arrival under last contact, for priorities that compare
+            // enemies, or for an empty slot.
             if (enemy == Level.ins.enemyMainTarget) {
                 bOrderedListDirty = true;
-            } else if (shootPriority != ShootPriority.FirstContact && shootPriority != ShootPriority.LastContact) {
+            } else if (shootPriority != ShootPriority.FirstContact) {
                 bOrderedListDirty = true;
             } else if (listTarget[0] == null) {
                 bOrderedListDirty = true;
@@ -437,9 +439,8 @@ public class Turret : MonoBehaviour
                     continue;
                 }
 
-                // For the comparison priorities, the first valid enemy seeds slot 0. Slot 1 is
-                // only filled when slot 0 is displaced, so with a single candidate slot 1 stays
-                // null.
+                // For the comparison priorities, the first valid enemy seeds slot 0. Slot 1 takes
+                // the displaced slot 0, or the best of the rest while it is empty.
                 if (listTarget[0] == null) {
                     listTarget[0] = enemy;
                     continue;
@@ -453,8 +454,8 @@ public class Turret : MonoBehaviour
                             }
 
                             listTarget[0] = enemy;
-                        } else if (iTargetCount > 1 && listTarget[1] != null &&
-                                   enemy.GetCurrentSpeed() > listTarget[1].GetCurrentSpeed()) {
+                        } else if (iTargetCount > 1 && (listTarget[1] == null ||
+                                   enemy.GetCurrentSpeed() > listTarget[1].GetCurrentSpeed())) {
                             listTarget[1] = enemy;
                         }
 
@@ -466,8 +467,8 @@ public class Turret : MonoBehaviour
                             }
 
                             listTarget[0] = enemy;
-                        } else if (iTargetCount > 1 && listTarget[1] != null &&
-                                   enemy.GetCurrentSpeed() < listTarget[1].GetCurrentSpeed()) {
+                        } else if (iTargetCount > 1 && (listTarget[1] == null ||
+                                   enemy.GetCurrentSpeed() < listTarget[1].GetCurrentSpeed())) {
                             listTarget[1] = enemy;
                         }
 
@@ -479,8 +480,8 @@ public class Turret : MonoBehaviour
                             }
 
                             listTarget[0] = enemy;
-                        } else if (iTargetCount > 1 && listTarget[1] != null &&
-                                   enemy.fHealth > listTarget[1].fHealth) {
+                        } else if (iTargetCount > 1 && (listTarget[1] == null ||
+                                   enemy.fHealth > listTarget[1].fHealth)) {
                             listTarget[1] = enemy;
                         }
 
@@ -492,8 +493,8 @@ public class Turret : MonoBehaviour
                             }
 
                             listTarget[0] = enemy;
-                        } else if (iTargetCount > 1 && listTarget[1] != null &&
-                                   enemy.fHealth < listTarget[1].fHealth) {
+                        } else if (iTargetCount > 1 && (listTarget[1] == null ||
+                                   enemy.fHealth < listTarget[1].fHealth)) {
                             listTarget[1] = enemy;
                         }
 
@@ -786,10 +787,9 @@ public class Turret : MonoBehaviour
             return;
         }
 
-        // The clamp keeps angles just under 360 on the last sprite instead of wrapping to sprite
-        // 0.
+        // Angles within half a step under 360 round up to 360, which is sprite 0.
         if (iNewSprite > listSpritesLevel0.Length - 1) {
-            iNewSprite = listSpritesLevel0.Length - 1;
+            iNewSprite = 0;
         }
 
         if (iNewSprite != iSpriteCur) {

@@ -61,7 +61,7 @@ public class TurUpgMngrTests : GameTest
         Assert.Equal(32.578f, t.GetBaseValuePerSec(Turret.TurretTypes.Gun, 0), 2);
         Assert.Equal(1.5f * 1.1046f, t.GetRadius(Turret.TurretTypes.Gun, 0), 3);
         Assert.Equal(1.5f, t.GetRadius(Turret.TurretTypes.Flame, 2));
-        Assert.Equal(0.2f + 0.2f * Mathf.Pow(0.99f, 9), t.GetBaseTime(Turret.TurretTypes.Gun, 0), 4);
+        Assert.Equal(0.1809f, t.GetBaseTime(Turret.TurretTypes.Gun, 0), 4); // 0.2 * 0.99^10
         Assert.Equal(0f, t.GetGasDamagePerSec(0));
     }
 }

@@ -174,8 +174,8 @@ public class LevelEndJobTests : GameTest
         Do("click LoadState");
         Assert.Equal("Wave 1 of 2", Text("txWaveNo"));
         Start(true);
+        Do("click CloseScr0");
         Assert.True(Level.ins.bPaused);
-        Do("click CloseScr0", "click BtnPauseClick");
         Build("Gun", -2.5f, 1.5f);
         Build("Slow", -0.5f, 1.5f);
         Do("tap -0.5 1.5", "click BtnHvUpdUpgradeClick", "click StartGame");

@@ -55,7 +55,7 @@ public class LevelJobTests : GameTest
         Do("drag -7.2 -4 -1.5 1.2", "drag -7.2 -4 9.5 0", "wait 1");
         Assert.Equal("1000", Text("txCoin"));
         Assert.DoesNotContain(Show(), l => l.StartsWith("sprite PoolTur"));
-        Do("drag -7.2 -4 -2.5 0.2", "wait 1");
+        Do("drag -7.2 -4 -2.8 0.2", "wait 1");
         Assert.Equal("990", Text("txCoin"));
         Assert.Contains("sprite PoolTurGun/TurGun(Clone) (-2.50, 1.50)", Show());
         Assert.False(Shown("sprite", "HoverTurret"));
@@ -83,7 +83,7 @@ public class LevelJobTests : GameTest
         Start(true);
         PlayerPrefs.SetInt("design_wave_no", 2);
         PlayerPrefs.SetInt("design_iCoin", 1000);
-        Do("click LoadState", "click CloseScr0", "click BtnPauseClick");
+        Do("click LoadState", "click CloseScr0");
         Build("Gun", -6.5f, 1.5f);
         Do("click StartGame");
         Assert.True(WaitFor(() => Any(e => e.fHealth < e.enemyInfo.fHealth), 10));
@@ -125,6 +125,7 @@ public class LevelJobTests : GameTest
         Build(type, -6.5f, 1.5f);
         Assert.True(WaitFor(() => Show().Any(l => l.StartsWith("sprite Pool" + type + "/")), 15));
         Assert.True(WaitFor(() => Show().Any(l => l.StartsWith("sprite PoolExplosion/")), 5));
+        Assert.True(WaitFor(() => !Show().Any(l => l.StartsWith("sprite PoolExplosion/")), 0.2f)); // 4 sprites at 30 fps
         Assert.Contains(Enemies.Concat(Level.ins.poolerEnemy.list.Select(g => g.GetComponent<Enemy>())), e => e.fHealth < 42.75f);
     }
 
@@ -135,17 +136,22 @@ public class LevelJobTests : GameTest
         PlayLevel1();
         Build("Flame", -6.5f, 1.5f);
         Assert.True(WaitFor(() => Show().Any(l => l.StartsWith("sprite PoolFlame/")), 15));
-        Assert.True(WaitFor(() => Any(e => e.fHealth < 42.75f), 1));
         Assert.True(Shown("audio", "SoundMngr/Spray"));
+        var burst = Level.ins.poolerFlame.list.Single(g => g.activeSelf);
+        Assert.True(WaitFor(() => !burst.activeSelf, 0.2f)); // 5 sprites at 30 fps
+        Assert.True(WaitFor(() => Any(e => e.fHealth < 42.75f), 1));
     }
 
-    [Fact]
-    public void TeslaHitsTwoEnemiesAtOnce()
+    [Theory]
+    [InlineData("FirstContact")]
+    [InlineData("Weakest")]
+    public void TeslaHitsTwoEnemiesAtOnce(string priority)
     {
         Start();
         PlayLevel1();
-        Do("wait 10");
+        Do("wait 10", "click BtnPauseClick");
         Build("Tesla", -5.5f, 1.5f);
+        Do("tap -5.5 1.5", "click BtnHvUpdSettingsClick", "wait 1.1", "click BtnTurSet" + priority, "wait 0.5", "click BtnPlayClick");
         Assert.True(WaitFor(() => Shown("sprite", "TeslaBolt0/Bolt") && Shown("sprite", "TeslaBolt1/Bolt"), 1));
         Assert.Equal(2, Enemies.Count(e => e.fHealth < 42.75f));
     }
@@ -180,12 +186,16 @@ public class LevelJobTests : GameTest
         Do("tap -2.5 1.5", "click BtnHvUpdSettingsClick", "wait 1.1");
         Assert.Equal("Little effect on Tanks", Text("txInf"));
         Assert.True(Shown("image", "BtnTurSetFirstContact/imgRadio"));
-        Do("click BtnTurSetWeakest");
-        Assert.True(Shown("image", "BtnTurSetWeakest/imgRadio"));
+        Do("click BtnTurSetLastContact");
+        Assert.True(Shown("image", "BtnTurSetLastContact/imgRadio"));
         Assert.False(Shown("image", "BtnTurSetFirstContact/imgRadio"));
         Do("wait 1.5");
-        Assert.False(Shown("button", "BtnTurSetWeakest"));
-        Assert.Equal(Turret.ShootPriority.Weakest, Level.ins.listTurretInGame[0].shootPriority);
+        Assert.False(Shown("button", "BtnTurSetLastContact"));
+        Assert.Equal(Turret.ShootPriority.LastContact, Level.ins.listTurretInGame[0].shootPriority);
+        Assert.True(WaitFor(() => Enemies.Count > 1, 15));
+        var (first, second) = (Enemies[0], Enemies[1]);
+        Assert.True(WaitFor(() => second.fHealth < 42.75f, 15));
+        Assert.True(first.gameObject.activeSelf, "the newest arrival is shot while the first is still alive");
     }
 
     [Fact]
