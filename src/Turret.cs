@@ -636,10 +636,10 @@ public class Turret : MonoBehaviour
                 // can see the coming kill. The bullet is given the same amount to deliver.
                 listTarget[0].DamagePre(fShotDamage * GetDamageMult(listTarget[0]));
                 //pooled bullet
-                GameObject bIceBullet = Level.ins.poolerBulletIce.GetGo();
-                bIceBullet.SetActive(true);
-                Bullet bulletIce = bIceBullet.GetComponent<Bullet>();
-                bIceBullet.transform.position = transform.position + listShootPoints[iLevel].vCenter;
+                GameObject goBulletIce = Level.ins.poolerBulletIce.GetGo();
+                goBulletIce.SetActive(true);
+                Bullet bulletIce = goBulletIce.GetComponent<Bullet>();
+                goBulletIce.transform.position = transform.position + listShootPoints[iLevel].vCenter;
                 bulletIce.StartGameIce(listTarget[0].gameObject, fSlowPer, fEffectTime,
                     fShotDamage * GetDamageMult(listTarget[0]));
                 break;
@@ -653,9 +653,9 @@ public class Turret : MonoBehaviour
                 goBulletRocket.transform.rotation = Quaternion.Euler(0, 0, fRot);
                 // Level-2 rockets alternate barrels, offset 0.25 units left and right along the
                 // rocket's up axis. Lower levels fire from the centre.
-                float iMultRocket = 0;
+                float fMultRocket = 0;
                 if (iLevel == 2) {
-                    iMultRocket = iBarrelNo == 0 ? -1f : 1f;
+                    fMultRocket = iBarrelNo == 0 ? -1f : 1f;
                     if (iBarrelNo == 0) {
                         iBarrelNo = 1;
                     } else {
@@ -664,7 +664,7 @@ public class Turret : MonoBehaviour
                 }
 
                 goBulletRocket.transform.position =
-                    vPosRocket + transform.position + iMultRocket * 0.25f * goBulletRocket.transform.up;
+                    vPosRocket + transform.position + fMultRocket * 0.25f * goBulletRocket.transform.up;
                 bulletRocket.StartGameRocket(listTarget[0].gameObject, fShotDamage * GetDamageMult(listTarget[0]));
 
                 break;
