@@ -68,7 +68,7 @@ public class Enemy : MonoBehaviour
     listTurretCollide.Add (turret);
   }
 
-  public void OnTurrectDisable (Turret turret)
+  public void OnTurretDisable (Turret turret)
   {
     listTurretCollide.Remove (turret);
   }

@@ -99,16 +99,16 @@ public class GameEnd : MonoBehaviour, MenuAnimCallBack
 		int iPointTotal = GetTotalPoint( iLifeRem, iExpRem, iCoinRem );
 		int iStarCount = GetStarCount( iPointTotal );
 		
-		LevelSaveObj leveSaveObj = US.ins.GetLeveSaveObjCurrentLevel();
+		LevelSaveObj levelSaveObj = US.ins.GetLevelSaveObjCurrentLevel();
 		// A replay never lowers the saved star count.
-		if( leveSaveObj.iStarCount > iStarCount )
+		if( levelSaveObj.iStarCount > iStarCount )
 		{
-			iStarCount = leveSaveObj.iStarCount;
+			iStarCount = levelSaveObj.iStarCount;
 		}
 		
 		// The old count is taken out before the new one goes in, so replays do not add the same
 		// level's stars twice.
-		US.ins.iTotalStarCount[ ( int )US.ins.levelDifficulty ] -= leveSaveObj.iStarCount;
+		US.ins.iTotalStarCount[ ( int )US.ins.levelDifficulty ] -= levelSaveObj.iStarCount;
 		US.ins.iTotalStarCount[ ( int )US.ins.levelDifficulty ] += iStarCount;
 
 		US.ins.iExp += iExpRem;
@@ -120,16 +120,16 @@ public class GameEnd : MonoBehaviour, MenuAnimCallBack
 			US.ins.iExpAdReward = iExpAdReward;
 		}
 		
-		leveSaveObj.iStarCount = iStarCount;
-		US.ins.SaveLevelSaveObj( leveSaveObj );
+		levelSaveObj.iStarCount = iStarCount;
+		US.ins.SaveLevelSaveObj( levelSaveObj );
 
-		// Must come after saving the finished level, since GetLeveSaveObjCurrentLevel then returns
+		// Must come after saving the finished level, since GetLevelSaveObjCurrentLevel then returns
 		// the next level to unlock.
 		US.ins.iLevel++;
 
-		LevelSaveObj leveSaveObjNew = US.ins.GetLeveSaveObjCurrentLevel();
-		leveSaveObjNew.bLocked = false;
-		US.ins.SaveLevelSaveObj( leveSaveObjNew );
+		LevelSaveObj levelSaveObjNew = US.ins.GetLevelSaveObjCurrentLevel();
+		levelSaveObjNew.bLocked = false;
+		US.ins.SaveLevelSaveObj( levelSaveObjNew );
 
 		US.ins.SaveSettings();
 

@@ -476,7 +476,7 @@ public class HoverMenuMngr : MonoBehaviour
 		TurretPreInfMngr.ins.HideMenu();
 	}
 
-	void SetTurSetShootPriority( Turret.ShootPriority shootPritority )
+	void SetTurSetShootPriority( Turret.ShootPriority shootPriority )
 	{
 		// The settings panel closes after 0.3 s so the new radio choice is seen first.
 		StartCoroutine( "WaitAndHideSettings" );
@@ -486,7 +486,7 @@ public class HoverMenuMngr : MonoBehaviour
 			return;
 		}
 		
-		turretSettings.shootPriority = shootPritority;
+		turretSettings.shootPriority = shootPriority;
 
 		// Makes the turret re-sort its targets under the new priority.
 		turretSettings.bOrderedListDirty = true;

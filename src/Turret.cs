@@ -267,9 +267,8 @@ public class Turret : MonoBehaviour
     private void OnDisable()
     {
         foreach (var enemy in listEnemy) {
-            // Lets enemies drop their references to this turret. The name OnTurrectDisable is the
-            // method's actual name.
-            enemy.OnTurrectDisable(this);
+            // Lets enemies drop their references to this turret.
+            enemy.OnTurretDisable(this);
         }
 
         Level.ins.OnTurretHide(this);
@@ -340,7 +339,7 @@ public class Turret : MonoBehaviour
         }
     }
 
-    private void FindTarget(bool bExcludeSlowed, bool bExludeAcid)
+    private void FindTarget(bool bExcludeSlowed, bool bExcludeAcid)
     {
         if (!bOrderedListDirty) {
             return;
@@ -378,7 +377,7 @@ public class Turret : MonoBehaviour
                     continue;
                 }
 
-                if (bExludeAcid && enemy.fAcidEffectTime > 0f) {
+                if (bExcludeAcid && enemy.fAcidEffectTime > 0f) {
                     continue;
                 }
 
@@ -410,7 +409,7 @@ public class Turret : MonoBehaviour
                     continue;
                 }
 
-                if (bExludeAcid && enemy.fAcidEffectTime > 0f) {
+                if (bExcludeAcid && enemy.fAcidEffectTime > 0f) {
                     continue;
                 }
 
@@ -435,7 +434,7 @@ public class Turret : MonoBehaviour
                     continue;
                 }
 
-                if (bExludeAcid && enemy.fAcidEffectTime > 0f) {
+                if (bExcludeAcid && enemy.fAcidEffectTime > 0f) {
                     continue;
                 }
 

@@ -157,7 +157,7 @@ public class US : MonoBehaviour {
 
     //============================ LEVEL DATA ==================================
 
-    public LevelSaveObj GetLeveSaveObjCurrentLevel() {
+    public LevelSaveObj GetLevelSaveObjCurrentLevel() {
         return GetLevelSaveObj(iLevel, levelDifficulty);
     }
 
