@@ -153,9 +153,7 @@ public class GameEnd : MonoBehaviour, MenuAnimCallBack
 	
 	private int GetTotalPoint( int iL, int iE, int iC )
 	{
-		int iP = GetTotalPointWithoutMult( iL, iE, iC );
-		
-		return iP;
+		return GetTotalPointWithoutMult( iL, iE, iC );
 	}
 	
 	private int GetStarCount( int iP )

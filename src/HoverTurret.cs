@@ -52,7 +52,7 @@ public class HoverTurret : MonoBehaviour
         float fX = Mathf.Floor(fWorldX) + 0.5f;
         // Shows the ghost one cell above the finger's cell, so a world y of 2.3 gives 3.5 and the
         // finger does not hide it.
-        float fY = Mathf.Floor(fWorldY) + 1.5f; ; 
+        float fY = Mathf.Floor(fWorldY) + 1.5f;
 
         Vector3 vPos = transform.position;
         vPos.x = fX;

@@ -688,7 +688,7 @@ public class InputMngr : MonoBehaviour
 
         {
             // Acid always uses level 1 effect time and damage.
-            float fTime = TurUpgMngr.ins.GetGasEffectTime(1); ;
+            float fTime = TurUpgMngr.ins.GetGasEffectTime(1);
             float fDamage = TurUpgMngr.ins.GetGasDamagePerSec(1);
 
             foreach (Enemy e in Level.ins.listEnemyInGame)

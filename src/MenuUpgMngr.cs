@@ -94,7 +94,7 @@ public class MenuUpgMngr : MonoBehaviour {
 
         if (iGasNo < 0)
         {
-            switch ((Turret.TurretTypes)typeSel)
+            switch (typeSel)
             {
                 case Turret.TurretTypes.Gun:
                     txInfLine0.text = "Damage +5%";

@@ -26,7 +26,7 @@ public class ScrMngr : MonoBehaviour {
     /// </summary>
     public Vector3 WorldPointToUICanvasPoint(Vector3 v)
     {
-        float x = (float)Screen.width / (float)Screen.height;
+        float x = (float)Screen.width / Screen.height;
         v.x *= fUnitsToPixels * x / Camera.main.aspect;
         v.y *= fUnitsToPixels;
 
@@ -35,11 +35,8 @@ public class ScrMngr : MonoBehaviour {
 
     public Vector3 ParcelToWorld (int x, int y)
     {
-        int iKolon = ParcelMngr.ins.listParcelRow[0].listParcel.Count;
-        int iSatir = ParcelMngr.ins.listParcelRow.Count;
-
-        float fKolon = (float)iKolon;
-        float fSatir = (float)iSatir;
+        float fKolon = ParcelMngr.ins.listParcelRow[0].listParcel.Count;
+        float fSatir = ParcelMngr.ins.listParcelRow.Count;
 
         // Centres the grid on the origin with cell centres on half units. With 8 columns, x = 0
         // gives -3.5 and x = 7 gives 3.5.

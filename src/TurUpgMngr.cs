@@ -113,9 +113,7 @@ public class TurUpgMngr : MonoBehaviour
     public float GetBaseValuePerSec(Turret.TurretTypes turretType, int iLevel)
     {
         // Persistent research level for this type, separate from the in-field iLevel of 0..2.
-        int iUpgLevelRes = US.ins.iTurretLevelUpg[(int)turretType];
-
-        float fUpgLevel = (float)iUpgLevelRes;
+        float fUpgLevel = US.ins.iTurretLevelUpg[(int)turretType];
         float fValue = 0f;
         switch (turretType) 
         {
@@ -159,8 +157,8 @@ public class TurUpgMngr : MonoBehaviour
     {
         int iUpgLevelRes = US.ins.iTurretLevelUpg[(int)turretType];
 
-        float fLevel = (float)iLevel;
-        float fUpgLevel = (float)iUpgLevelRes;
+        float fLevel = iLevel;
+        float fUpgLevel = iUpgLevelRes;
         float fValue = 0f;
         switch (turretType) 
         {
@@ -205,10 +203,8 @@ public class TurUpgMngr : MonoBehaviour
             && (turretType != Turret.TurretTypes.Acid))
             return 0f;
 
-        int iUpgLevelRes = US.ins.iTurretLevelUpg[(int)turretType];
-
-        float fLevel = (float)iLevel;
-        float fUpgLevel = (float)iUpgLevelRes;
+        float fLevel = iLevel;
+        float fUpgLevel = US.ins.iTurretLevelUpg[(int)turretType];
         float fValue = 0f;
         if (turretType == Turret.TurretTypes.Slow) fValue = (2.5f + fLevel*0.5f) * Mathf.Pow (1.01f, fUpgLevel);
         else fValue = (3f + fLevel*0.5f) * Mathf.Pow (1.01f, fUpgLevel);
@@ -219,10 +215,8 @@ public class TurUpgMngr : MonoBehaviour
     //---
     public float GetRadius(Turret.TurretTypes turretType, int iLevel)
     {
-        int iUpgLevelRes = US.ins.iTurretLevelUpg[(int)turretType];
-
-        float fUpgLevel = (float)iUpgLevelRes;
-        float fLevel = (float)iLevel;
+        float fUpgLevel = US.ins.iTurretLevelUpg[(int)turretType];
+        float fLevel = iLevel;
         float fValue = 0.0f;
         switch (turretType) 
         {
@@ -265,8 +259,7 @@ public class TurUpgMngr : MonoBehaviour
         if (iGasNo == 1) return 4f;
 
         //---
-        int iUpgLevelRes = US.ins.iGasLevelUpg[iGasNo];
-        float fUpgLevel = (float)iUpgLevelRes;
+        float fUpgLevel = US.ins.iGasLevelUpg[iGasNo];
         float fValue = 5f + fUpgLevel*0.1f;
         return fValue;
     }
@@ -278,8 +271,7 @@ public class TurUpgMngr : MonoBehaviour
         if (iGasNo == 0) return 0f;
 
         //---
-        int iUpgLevelRes = US.ins.iGasLevelUpg[iGasNo];
-        float fUpgLevel = (float)iUpgLevelRes;
+        float fUpgLevel = US.ins.iGasLevelUpg[iGasNo];
         float fValue = 20f * Mathf.Pow (1.05f, fUpgLevel);
         return fValue;
     }
